@@ -29,6 +29,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
             this.showMessage = showMessage;
             this.dimensionHelper = dimensionHelper;
             InitializeComponent();
+            viewModel.Vm.IncompleteDimensioning += IncompleteDimensioningMessageDone;
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)

@@ -9,6 +9,7 @@ using Sage.PL.Common.Controls;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel.BillingPlanCorrectionDocument;
 using Sage.PL.FK.Api.ViewLayer.Helpers;
+using static System.Windows.Window;
 
 namespace Sage.PL.RMK.ViewLayer.Views;
 

@@ -108,6 +108,16 @@ namespace Sage.PL.RMK.ViewLayer.Views
             }
         }
 
+        private void CreateBillingPlan_Executed(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+        {
+            moduleNavigator.ShowNewPlanDialog(viewModel.SelectedItem);
+        }
+
+        private void CreateBoBillingPlan_Executed(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
+        {
+            moduleNavigator.ShowBoBilingPlanCreationDialog(viewModel.SelectedItem);
+        }
+
         private void NewPlanBarButton_ItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)
         {
             RmkUICommands.CreateBillingPlan.Execute(null, this.RmkPlanCreationGrid);

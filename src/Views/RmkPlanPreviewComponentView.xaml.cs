@@ -113,6 +113,8 @@ namespace Sage.PL.RMK.ViewLayer.Views
 
         private void RestoreLayoutSettings()
         {
+            GridControlHelper.RestoreLayoutSettings(this.GetType().Name, this.RmkPlanPreviewGrid,
+                this.viewModel.RestoreLastUsedLayoutSettings);
         }
 
         private void PrintData(ReportRangeType range)

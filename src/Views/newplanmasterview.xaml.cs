@@ -7,15 +7,10 @@ using Sage.PL.Common.Controls.Utilities;
 using Sage.PL.Common.Interfaces;
 using Sage.PL.Common.Styles.Generic.Behaviors;
 using Sage.PL.Common.Wpf.ViewModel;
-using Sage.PL.Dimensioning.Messaging;
-using Sage.PL.Dimensioning.ViewModels.Dialogs;
-using Sage.PL.Dimensioning.ViewModels.Grids;
-using Sage.PL.Dimensioning.Views;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel;
 using Sage.PL.Navigation.Interfaces;
 using Sage.PL.RMK.ApplicationLayer.Interfaces;
 using Sage.PL.RMK.ApplicationLayer.ViewModels;
-using Sage.PL.RMK.ViewLayer.Helpers;
 using Sage.PL.Users.Interfaces.Services;
 
 namespace Sage.PL.RMK.ViewLayer.Views
