@@ -4,7 +4,8 @@ using Sage.PL.FK.Api.Interfaces.Models;
 namespace Sage.PL.RMK.ApplicationLayer.ViewModels
 {
     /// <summary>
-    /// An additional accounting beside an installment: automatic ones take a percentage of it.
+    /// An account with a value and the percentage that gives it: an additional accounting beside an
+    /// installment (automatic ones take a percentage of it), or the base of an installment's account.
     /// </summary>
     public class AdditionalAccountingViewModel : ViewModelBase
     {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel;
-using Sage.PL.FK.Api.Interfaces.Models;
 using Sage.PL.RMK.ApplicationLayer.ViewModels;
 
 namespace Sage.PL.RMK.ApplicationLayer.ViewModels.BillingPlanInstallmentPeriodViewModels
@@ -57,13 +56,6 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels.BillingPlanInstallmentPeriodVi
             this.installment.AdditionalAccountings = this.AutomaticAccountings.Items.Select(x => ToAccounting(x, true))
                 .Concat(this.OnDemandAccounting.Items.Select(x => ToAccounting(x, false))).ToList();
         }
-
-        internal static AdditionalAccountingViewModel ToViewModel(AdditionalAccounting accounting) => new AdditionalAccountingViewModel
-        {
-            Account = new AccountIdentifier(accounting.Account),
-            Percentage = accounting.Percentage,
-            Value = accounting.Value
-        };
 
         private static AdditionalAccounting ToAccounting(AdditionalAccountingViewModel accounting, bool isAutomatic) => new AdditionalAccounting
         {
