@@ -11,7 +11,7 @@ namespace DevExpress.Xpf.Editors
 {
     using P = DevExpress.StandInProperty;
 
-    public enum MaskType { Numeric, DateTime }
+    public enum MaskType { Numeric }
 
     public class EditValueChangedEventArgs : EventArgs
     {
@@ -108,15 +108,5 @@ namespace DevExpress.Xpf.Editors.Settings
         public string Mask { get; set; }
         public MaskType MaskType { get; set; }
         public bool MaskUseAsDisplayFormat { get; set; }
-        public string DisplayFormat { get; set; }
-    }
-
-    public class ComboBoxEditSettings : BaseEditSettings
-    {
-        public static readonly DependencyProperty ItemsSourceProperty = P.Register<ComboBoxEditSettings, object>(nameof(ItemsSource));
-
-        public object ItemsSource { get => GetValue(ItemsSourceProperty); set => SetValue(ItemsSourceProperty, value); }
-        public string ValueMember { get; set; }
-        public string DisplayMember { get; set; }
     }
 }

@@ -28,13 +28,9 @@ namespace DevExpress.Xpf.Grid
 {
     using P = DevExpress.StandInProperty;
 
-    public enum AutoGenerateColumnsMode { None, AddNew }
-
     public enum ShowFilterPanelMode { Default, Never }
 
     public enum NewItemRowPosition { None, Top, Bottom }
-
-    public enum GridViewNavigationStyle { Row, Cell, None }
 
     public enum ColumnFilterMode { Default, DisplayText }
 
@@ -59,7 +55,6 @@ namespace DevExpress.Xpf.Grid
 
         public GridColumnCollection Columns { get; } = new GridColumnCollection();
         public GridSummaryItemCollection TotalSummary { get; } = new GridSummaryItemCollection();
-        public AutoGenerateColumnsMode AutoGenerateColumns { get; set; }
         public MultiSelectMode SelectionMode { get; set; }
 
         /// <summary>The view placed in the grid; it learns its grid through DataControl.</summary>
@@ -105,7 +100,6 @@ namespace DevExpress.Xpf.Grid
         public static readonly DependencyProperty ReadOnlyProperty = P.Register<GridColumn, bool>(nameof(ReadOnly));
         public static readonly DependencyProperty AllowEditingProperty = P.Register<GridColumn, bool>(nameof(AllowEditing), true);
         public static readonly DependencyProperty EditSettingsProperty = P.Register<GridColumn, BaseEditSettings>(nameof(EditSettings));
-        public static readonly DependencyProperty HorizontalHeaderContentAlignmentProperty = P.Register<GridColumn, HorizontalAlignment>(nameof(HorizontalHeaderContentAlignment));
         public static readonly DependencyProperty CellStyleProperty = P.Register<GridColumn, Style>(nameof(CellStyle));
         public static readonly DependencyProperty PrintCellStyleProperty = P.Register<GridColumn, Style>(nameof(PrintCellStyle));
         public static readonly DependencyProperty CellTemplateProperty = P.Register<GridColumn, DataTemplate>(nameof(CellTemplate));
@@ -116,7 +110,6 @@ namespace DevExpress.Xpf.Grid
         public bool ReadOnly { get => (bool)GetValue(ReadOnlyProperty); set => SetValue(ReadOnlyProperty, value); }
         public bool AllowEditing { get => (bool)GetValue(AllowEditingProperty); set => SetValue(AllowEditingProperty, value); }
         public BaseEditSettings EditSettings { get => (BaseEditSettings)GetValue(EditSettingsProperty); set => SetValue(EditSettingsProperty, value); }
-        public HorizontalAlignment HorizontalHeaderContentAlignment { get => (HorizontalAlignment)GetValue(HorizontalHeaderContentAlignmentProperty); set => SetValue(HorizontalHeaderContentAlignmentProperty, value); }
         public Style CellStyle { get => (Style)GetValue(CellStyleProperty); set => SetValue(CellStyleProperty, value); }
         public Style PrintCellStyle { get => (Style)GetValue(PrintCellStyleProperty); set => SetValue(PrintCellStyleProperty, value); }
         public DataTemplate CellTemplate { get => (DataTemplate)GetValue(CellTemplateProperty); set => SetValue(CellTemplateProperty, value); }
@@ -184,8 +177,6 @@ namespace DevExpress.Xpf.Grid
         public string KeyFieldName { get; set; }
         public string ParentFieldName { get; set; }
         public bool ShowCheckboxes { get; set; }
-        public bool AutoExpandAllNodes { get; set; }
-        public GridViewNavigationStyle NavigationStyle { get; set; }
         public DataTemplateSelector DataRowTemplateSelector { get; set; }
         public ShowFilterPanelMode ShowFilterPanelMode { get; set; }
         public ObservableCollection<BarButtonItem> RowCellMenuCustomizations { get; } = new ObservableCollection<BarButtonItem>();

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Sage.PL.FK.Api.Interfaces.Models;
+using Sage.PL.FK.Api.Interfaces.Services;
 using Sage.PL.RMK.ApplicationLayer.Interfaces;
 using Sage.PL.RMK.ApplicationLayer.ViewModels;
 using Xunit;
@@ -59,6 +60,14 @@ namespace Sage.PL.RMK.Tests
             Assert.Equal(0, account.Id);
             Assert.Equal("640", account.ParentAccountNumber);
             Assert.DoesNotContain(creation.Accounts, x => x.AccountFullNumber == "402");
+        }
+
+        [Fact]
+        public void OpenBillingDocument_OpensTheDocumentInTheHost()
+        {
+            this.host.Resolve<IRmkModuleNavigator>().OpenBillingDocument(15, 2026);
+
+            Assert.Equal((2026, 1, 15), Assert.Single(((FkNavigatorStandIn)this.host.Resolve<IFkNavigator>()).OpenedDocuments));
         }
 
         [Fact]

@@ -185,6 +185,25 @@ namespace Sage.PL.RMK.Tests
             }
         }
 
+        [Fact]
+        public async Task GroupModification_WarnsOfAConfirmedPlan_AndLeavesIt()
+        {
+            this.host.Data.SetConfirmed(new[] { this.plan.BillingPlanId }, true);
+            var preview = this.host.Resolve<RmkPlanPreviewComponentViewModel>();
+            await preview.ReloadAsync();
+            var group = this.host.Resolve<EditGroupBillingPlanViewModel>();
+            group.BillingPlanInstallmentAccounts.Add(new BillingPlanInstallmentAccountViewModel { Account = new AccountIdentifier("403"), Percentage = 100 });
+            group.SelectedPlans = preview.PlanDetails.Where(x => x.AccountNumber == null).ToList();
+            group.targetBillingPlan = this.host.Resolve<UnitBillingPlanComponentViewModel>();
+            group.ChangeAccounts = true;
+
+            group.ShowWarningIfExists();
+            group.UpdateBillingPlansCommand.Execute();
+
+            Assert.Contains("PK 1/12", Assert.Single(this.host.Messages.Messages));
+            Assert.All(this.host.Data.GetBillingPlan(this.plan.BillingPlanId).Installments, x => Assert.Equal("402", Assert.Single(x.Accounts).Account));
+        }
+
         private EditUnitBillingPlanViewModel Edit(Fake<IRmkModuleNavigator> navigator = null)
         {
             var edit = navigator == null ? this.host.Resolve<EditUnitBillingPlanViewModel>() : this.host.ResolveWith<EditUnitBillingPlanViewModel>(navigator);

@@ -115,6 +115,21 @@ namespace Sage.PL.RMK.Tests
         }
 
         [Fact]
+        public void HidingDueColumns_GivesAChangedCopy_ThatIsAnnounced()
+        {
+            var preview = this.host.Resolve<RmkPlanPreviewComponentViewModel>();
+            var original = preview.PreviewSettings;
+            var announced = 0;
+            preview.PropertyChanged += (_, e) => announced += e.PropertyName == nameof(preview.PreviewSettings) ? 1 : 0;
+
+            preview.PreviewSettings = preview.PreviewSettings.SetDueInstallments(false);
+
+            Assert.Equal(1, announced);
+            Assert.False(preview.PreviewSettings.DueInstallments);
+            Assert.True(original.DueInstallments);
+        }
+
+        [Fact]
         public void PrintAndExport_HandTheChosenRangeToTheView()
         {
             var navigator = Fake<IRmkModuleNavigator>.Create();

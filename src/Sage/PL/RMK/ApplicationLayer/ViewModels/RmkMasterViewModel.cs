@@ -83,7 +83,7 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
             this.ShownComponent = component;
             if (component == RmkViewComponentType.RmkPlanPreviewComponent)
             {
-                this.PreviewComponentViewModel.ReloadAsync();
+                _ = this.PreviewComponentViewModel.ReloadAsync();
             }
         }
 

@@ -40,7 +40,7 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
             this.chartOfAccountsService = chartOfAccountsService;
             this.moduleNavigator = moduleNavigator;
             this.eventAggregator = eventAggregator;
-            this.billingPlanSavedToken = eventAggregator.GetEvent<BillingPlanSavedEvent>().Subscribe(_ => this.ReloadAsync());
+            this.billingPlanSavedToken = eventAggregator.GetEvent<BillingPlanSavedEvent>().Subscribe(id => _ = this.ReloadAsync());
             this.EditBillingPlanCommand = new DelegateCommand<BillingPlanRecord>(x => this.ShowUnitBillingPlan(x, false));
             this.PreviewBillingPlanCommand = new DelegateCommand<BillingPlanRecord>(x => this.ShowUnitBillingPlan(x, true));
         }
@@ -108,13 +108,13 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
         public void ConfirmBillingPlans(IList<BillingPlanId> billingPlanIds)
         {
             this.billingPlanService.SetConfirmed(billingPlanIds, true);
-            this.ReloadAsync();
+            _ = this.ReloadAsync();
         }
 
         public void UnlockBillingPlans(IList<BillingPlanId> billingPlanIds)
         {
             this.billingPlanService.SetConfirmed(billingPlanIds, false);
-            this.ReloadAsync();
+            _ = this.ReloadAsync();
         }
 
         /// <summary>
