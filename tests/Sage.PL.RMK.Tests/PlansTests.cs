@@ -50,6 +50,9 @@ namespace Sage.PL.RMK.Tests
             var quarter = Assert.Single(preview.PlanDetails, x => x.DocumentName == "PK 2/12");
             Assert.Equal("640", quarter.ParentAccountNumber);
             Assert.Equal(600m, quarter.DueBO);
+            Assert.Equal(600m, quarter.DueBZ);
+            Assert.Equal(0m, quarter.PlanDueBZ);
+            Assert.Null(quarter.HaveBO);
             Assert.Equal(200m, ((BillingInstallmentCost)quarter[march.Name]).Cost);
             Assert.Null(quarter[definitions.Single(x => x.FieldType == FieldType.Have && x.Month.Month == 4).Name]);
             Assert.Equal(300m, BillingInstallmentCostCalculationHelper.SumCosts(preview.PlanDetails, march.Name));
