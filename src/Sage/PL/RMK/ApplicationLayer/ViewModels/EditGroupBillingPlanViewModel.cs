@@ -71,12 +71,12 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
         private void UpdateBillingPlans()
         {
             var criteria = this.GetCriteria();
-            var shares = this.BillingPlanInstallmentAccounts
+            var percentages = this.BillingPlanInstallmentAccounts
                 .Select(x => new BillingPlanInstallmentAccount { Account = x.Account?.Number, Value = x.Percentage }).ToList();
             foreach (var plan in this.SelectedPlans.Where(CanBeChanged))
             {
                 this.targetBillingPlan.SetBillingPlan(plan.GetBillingPlanId());
-                this.targetBillingPlan.ReplaceUnbilledInstallments(this.ChangeAccounts ? shares : null, 100,
+                this.targetBillingPlan.ReplaceUnbilledInstallments(this.ChangeAccounts ? percentages : null,
                     this.ChangeAutomaticAccountings ? criteria.AutomaticAdditionalAccountings : null);
                 this.targetBillingPlan.SaveBillingPlan();
             }

@@ -120,19 +120,18 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
         }
 
         /// <summary>
-        /// Sets the split of every unbilled installment by the accounts' shares, and, when given,
-        /// its automatic accountings.
+        /// Splits every unbilled installment by the accounts' percentages (Value), and sets its
+        /// automatic accountings; either is left as it is when not given.
         /// </summary>
-        public void ReplaceUnbilledInstallments(IList<BillingPlanInstallmentAccount> shares, decimal sharesTotal,
-            IList<AdditionalAccounting> automaticAccountings)
+        public void ReplaceUnbilledInstallments(IList<BillingPlanInstallmentAccount> percentages, IList<AdditionalAccounting> automaticAccountings)
         {
             this.ApplyChanges();
             foreach (var installment in this.BillingPlan.Installments.Where(x => !x.IsBilled))
             {
                 var value = installment.Value;
-                if (shares != null)
+                if (percentages != null)
                 {
-                    installment.Accounts = BillingPlanInstallment.Split(value, shares, sharesTotal);
+                    installment.Accounts = BillingPlanInstallment.Split(value, percentages, 100);
                 }
 
                 if (automaticAccountings != null)
