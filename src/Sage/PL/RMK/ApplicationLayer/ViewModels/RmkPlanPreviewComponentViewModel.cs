@@ -143,19 +143,19 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
 
         public void Print()
         {
-            var printOrExportViewModel = new PrintOrExportViewModel();
-            if (this.moduleNavigator.ShowPrintOrExportSettingsDialog(printOrExportViewModel) == true)
+            var settings = this.AskPrintOrExportSettings();
+            if (settings != null)
             {
-                this.PrintDataAction?.Invoke(printOrExportViewModel.Range);
+                this.PrintDataAction?.Invoke(settings.Range);
             }
         }
 
         public void Export()
         {
-            var printOrExportViewModel = new PrintOrExportViewModel();
-            if (this.moduleNavigator.ShowPrintOrExportSettingsDialog(printOrExportViewModel) == true)
+            var settings = this.AskPrintOrExportSettings();
+            if (settings != null)
             {
-                this.ExportToExcelAction?.Invoke(printOrExportViewModel.Settings);
+                this.ExportToExcelAction?.Invoke(settings);
             }
         }
 
@@ -167,6 +167,15 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
 
         public override void Dispose() =>
             this.eventAggregator.GetEvent<BillingPlanSavedEvent>().Unsubscribe(this.billingPlanSavedToken);
+
+        /// <summary>
+        /// The settings chosen in the print and export dialog; null when it is cancelled.
+        /// </summary>
+        private PrintOrExportSettings AskPrintOrExportSettings()
+        {
+            var printOrExportViewModel = new PrintOrExportViewModel();
+            return this.moduleNavigator.ShowPrintOrExportSettingsDialog(printOrExportViewModel) == true ? printOrExportViewModel.Settings : null;
+        }
 
         private void ShowUnitBillingPlan(BillingPlanRecord record, bool readOnly) =>
             this.moduleNavigator.ShowUnitBillingPlanDialog(record.GetBillingPlanId(), record.RecordId ?? 0, readOnly);
