@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Prism.Commands;
+using Prism.Events;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel.BillingPlanCorrectionDocument;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel.Utils;
 using Sage.PL.FK.Api.Interfaces.Models;
+using Sage.PL.RMK.ApplicationLayer.Events;
 using Sage.PL.RMK.ApplicationLayer.Interfaces;
 using Sage.PL.RMK.ApplicationLayer.ViewModels;
 using Sage.PL.RMK.ApplicationLayer.ViewModels.BillingPlanInstallmentPeriodViewModels;
@@ -62,8 +64,10 @@ namespace Sage.PL.RMK.Tests
 
             this.Row(edit, January).Value = 999m;
             this.Row(edit, February).Value = 150m;
+            var announced = this.SavedPlans();
             edit.UpdateBillingPlan();
 
+            Assert.Equal(this.plan.BillingPlanId, Assert.Single(announced));
             var saved = this.host.Data.GetBillingPlan(this.plan.BillingPlanId);
             Assert.Equal(100m, saved.Installments[0].Value);
             Assert.Equal(150m, saved.Installments[1].Value);
@@ -172,10 +176,12 @@ namespace Sage.PL.RMK.Tests
             group.CloseView = new DelegateCommand(() => closed = true);
             Assert.False(group.UpdateBillingPlansCommand.CanExecute());
             group.ChangeAccounts = true;
+            var announced = this.SavedPlans();
 
             group.UpdateBillingPlansCommand.Execute();
 
             Assert.True(closed);
+            Assert.Equal(new[] { this.plan.BillingPlanId, second.BillingPlanId }, announced);
             foreach (var id in new[] { this.plan.BillingPlanId, second.BillingPlanId })
             {
                 var installments = this.host.Data.GetBillingPlan(id).Installments;
@@ -210,6 +216,16 @@ namespace Sage.PL.RMK.Tests
             edit.Vm.SetBillingPlan(this.plan.BillingPlanId);
             edit.Vm.SetRecordId(this.plan.CreationDocument.RecordId);
             return edit;
+        }
+
+        /// <summary>
+        /// The plans announced as saved from now on.
+        /// </summary>
+        private List<BillingPlanId> SavedPlans()
+        {
+            var announced = new List<BillingPlanId>();
+            this.host.Resolve<IEventAggregator>().GetEvent<BillingPlanSavedEvent>().Subscribe(announced.Add);
+            return announced;
         }
 
         private BillingPlanInstallmentPeriod Row(EditUnitBillingPlanViewModel edit, DateTime month) =>

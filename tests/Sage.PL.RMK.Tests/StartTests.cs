@@ -30,11 +30,17 @@ namespace Sage.PL.RMK.Tests
         {
             var master = this.host.Resolve<RmkMasterViewModel>();
             var navigator = this.host.Resolve<IRmkModuleNavigator>();
+            var planCommands = new[] { master.PrintCommand, master.ExportCommand, master.GroupModificationCommand };
+            var changes = 0;
+            master.PrintCommand.CanExecuteChanged += (_, __) => changes++;
             Assert.True(master.IsCreationComponentShown);
+            Assert.All(planCommands, x => Assert.False(x.CanExecute()));
 
             navigator.SwitchToRmkPlanPreviewView();
             Assert.True(master.IsPreviewComponentShown);
             Assert.False(master.IsCreationComponentShown);
+            Assert.All(planCommands, x => Assert.True(x.CanExecute()));
+            Assert.Equal(1, changes);
 
             navigator.SwitchToRmkPlanCreationView();
             Assert.True(master.IsCreationComponentShown);

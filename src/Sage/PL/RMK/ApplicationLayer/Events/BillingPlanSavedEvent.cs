@@ -4,7 +4,7 @@ using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel;
 namespace Sage.PL.RMK.ApplicationLayer.Events
 {
     /// <summary>
-    /// A new plan was saved in the host, so the lists of records and plans are out of date.
+    /// A plan, new or changed, was saved in the host, so the lists of records and plans are out of date.
     /// </summary>
     public class BillingPlanSavedEvent : PubSubEvent<BillingPlanId>
     {

@@ -30,9 +30,9 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
             this.SwitchToPreviewCommand = new DelegateCommand(moduleNavigator.SwitchToRmkPlanPreviewView);
             this.ConfigureAccountsCommand = new DelegateCommand(this.ConfigureAccounts);
             this.PreviewSettingsCommand = new DelegateCommand(previewComponentViewModel.ShowPreviewSettings);
-            this.PrintCommand = new DelegateCommand(previewComponentViewModel.Print);
-            this.ExportCommand = new DelegateCommand(previewComponentViewModel.Export);
-            this.GroupModificationCommand = new DelegateCommand(previewComponentViewModel.ModifyGroup);
+            this.PrintCommand = new DelegateCommand(previewComponentViewModel.Print, () => this.IsPreviewComponentShown);
+            this.ExportCommand = new DelegateCommand(previewComponentViewModel.Export, () => this.IsPreviewComponentShown);
+            this.GroupModificationCommand = new DelegateCommand(previewComponentViewModel.ModifyGroup, () => this.IsPreviewComponentShown);
         }
 
         public RmkPlanCreationComponentViewModel CreationComponentViewModel { get; }
@@ -47,6 +47,9 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
                 this.SetProperty(ref this.shownComponent, value);
                 this.OnPropertyChanged(nameof(this.IsCreationComponentShown));
                 this.OnPropertyChanged(nameof(this.IsPreviewComponentShown));
+                this.PrintCommand.RaiseCanExecuteChanged();
+                this.ExportCommand.RaiseCanExecuteChanged();
+                this.GroupModificationCommand.RaiseCanExecuteChanged();
             }
         }
 
@@ -62,6 +65,10 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
 
         public DelegateCommand PreviewSettingsCommand { get; }
 
+        /// <summary>
+        /// Print, export and group modification act on the plans grid, so they run only while it is
+        /// shown.
+        /// </summary>
         public DelegateCommand PrintCommand { get; }
 
         public DelegateCommand ExportCommand { get; }

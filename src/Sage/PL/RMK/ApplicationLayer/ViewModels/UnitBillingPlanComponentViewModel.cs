@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Prism.Commands;
+using Prism.Events;
 using Sage.PL.Common.Wpf.ViewModel;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel;
 using Sage.PL.FK.Api.Interfaces.Services;
+using Sage.PL.RMK.ApplicationLayer.Events;
 using Sage.PL.RMK.ApplicationLayer.Interfaces;
 using Sage.PL.RMK.ApplicationLayer.ViewModels.BillingPlanInstallmentPeriodViewModels;
 
@@ -20,17 +22,19 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
         private readonly IBillingPlanService billingPlanService;
         private readonly IRmkModuleNavigator moduleNavigator;
         private readonly IBillingPlanDimensioningUIService dimensioningService;
+        private readonly IEventAggregator eventAggregator;
         private int recordId;
         private string loadedUnbilledInstallments;
         private bool canDisplayDimension;
         private bool isEditable = true;
 
         public UnitBillingPlanComponentViewModel(IBillingPlanService billingPlanService, IRmkModuleNavigator moduleNavigator,
-            IBillingPlanDimensioningUIService dimensioningService)
+            IBillingPlanDimensioningUIService dimensioningService, IEventAggregator eventAggregator)
         {
             this.billingPlanService = billingPlanService;
             this.moduleNavigator = moduleNavigator;
             this.dimensioningService = dimensioningService;
+            this.eventAggregator = eventAggregator;
             this.InsertPeriodCommand = new DelegateCommand(this.InsertPeriod, () => this.IsEditable);
             this.AddCorrectionCommand = new DelegateCommand(this.AddCorrection, () => this.IsEditable);
             this.DimensionCommand = new DelegateCommand(this.Dimension);
@@ -99,7 +103,7 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
 
         /// <summary>
         /// Saves the plan in the host. A dimensioned plan whose unbilled installments changed
-        /// becomes incompletely dimensioned.
+        /// becomes incompletely dimensioned. The save is announced, so the lists are loaded again.
         /// </summary>
         public void SaveBillingPlan()
         {
@@ -113,6 +117,7 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
 
             this.billingPlanService.SaveBillingPlan(this.BillingPlan);
             this.loadedUnbilledInstallments = this.DescribeUnbilledInstallments();
+            this.eventAggregator.GetEvent<BillingPlanSavedEvent>().Publish(this.BillingPlan.BillingPlanId);
             if (isDimensioningLost)
             {
                 this.IncompleteDimensioning?.Invoke(this, EventArgs.Empty);
