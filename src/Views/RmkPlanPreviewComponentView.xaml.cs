@@ -623,8 +623,8 @@ namespace Sage.PL.RMK.ViewLayer.Views
 
         private void OpenDocument(BillingPlanRecord row, object column)
         {
-            // Rows with neither a creation document nor an Id open nothing.
-            if (row.DocumentId == null && row.Id == null)
+            // Rows with no creation document and an Id that is not a GUID (account rows) open nothing.
+            if (row.DocumentId == null && (row.Id == null || !row.Id.ToString().IsGuid()))
             {
                 return;
             }

@@ -59,6 +59,27 @@ namespace Sage.PL.RMK.Tests
         }
 
         [Fact]
+        public async Task AccountRows_AreConfirmedAsThePlansBelowThem_AndOpenNoPlan()
+        {
+            this.host.Data.AddAccount("641", "RMK zatwierdzone", "640", true);
+            this.host.Data.AddAccount("642", "RMK niezatwierdzone", "640", true);
+            var confirmed = this.host.SavePlan(this.host.AddRecord(300m, 3, "641"), 3);
+            this.host.SavePlan(this.host.AddRecord(300m, 4, "642"), 3);
+            this.host.Data.SetConfirmed(new[] { confirmed.BillingPlanId }, true);
+            var navigator = Fake<IRmkModuleNavigator>.Create();
+            var preview = this.host.ResolveWith<RmkPlanPreviewComponentViewModel>(navigator);
+
+            await preview.ReloadAsync();
+
+            BillingPlanRecord Account(string number) => preview.PlanDetails.Single(x => x.AccountNumber == number);
+            Assert.True(Account("641").IsConfirmed);
+            Assert.False(Account("642").IsConfirmed);
+            Assert.Null(Account("640").IsConfirmed);
+            preview.EditBillingPlanCommand.Execute(Account("642"));
+            Assert.Empty(navigator.Calls);
+        }
+
+        [Fact]
         public void ConfirmThenUnlock_FlipsIsConfirmedInTheHost()
         {
             var preview = this.host.Resolve<RmkPlanPreviewComponentViewModel>();
@@ -100,6 +121,7 @@ namespace Sage.PL.RMK.Tests
                 var settings = (PlanPreviewSettingsViewModel)args[0];
                 settings.ShownBillingKind = ShownBillingKind.Confirmed;
                 settings.DueInstallments = false;
+                settings.Period = new DateTime(2026, 3, 17);
                 if (confirm) settings.CommitSettingsCommand.Execute();
                 else settings.RestoreOriginalValues();
                 Assert.Equal(confirm ? ShownBillingKind.Confirmed : ShownBillingKind.All, settings.ShownBillingKind);
@@ -114,6 +136,7 @@ namespace Sage.PL.RMK.Tests
             preview.ShowPreviewSettings();
             Assert.Equal(ShownBillingKind.Confirmed, preview.PreviewSettings.ShownBillingKind);
             Assert.False(preview.PreviewSettings.DueInstallments);
+            Assert.Equal(new DateTime(2026, 3, 1), preview.PreviewSettings.Period);
             Assert.Equal(1, announced);
         }
 

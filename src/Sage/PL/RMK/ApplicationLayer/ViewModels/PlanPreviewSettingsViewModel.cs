@@ -59,10 +59,13 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
             set => this.SetProperty(ref this.dueInstallments, value);
         }
 
+        /// <summary>
+        /// The first day of the chosen month, the date of that month's columns.
+        /// </summary>
         public DateTime? Period
         {
             get => this.period;
-            set => this.SetProperty(ref this.period, value);
+            set => this.SetProperty(ref this.period, value.HasValue ? new DateTime(value.Value.Year, value.Value.Month, 1) : (DateTime?)null);
         }
 
         /// <summary>

@@ -177,31 +177,53 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
             return this.moduleNavigator.ShowPrintOrExportSettingsDialog(printOrExportViewModel) == true ? printOrExportViewModel.Settings : null;
         }
 
-        private void ShowUnitBillingPlan(BillingPlanRecord record, bool readOnly) =>
-            this.moduleNavigator.ShowUnitBillingPlanDialog(record.GetBillingPlanId(), record.RecordId ?? 0, readOnly);
+        /// <summary>
+        /// Opens the plan of a plan row; an account row holds no plan and opens nothing.
+        /// </summary>
+        private void ShowUnitBillingPlan(BillingPlanRecord record, bool readOnly)
+        {
+            if (string.IsNullOrEmpty(record.AccountNumber))
+            {
+                this.moduleNavigator.ShowUnitBillingPlanDialog(record.GetBillingPlanId(), record.RecordId ?? 0, readOnly);
+            }
+        }
 
         /// <summary>
         /// The host's plan rows, and a row for each of their accounts and the accounts above them.
+        /// An account row is confirmed when every plan below it is, unconfirmed when none is, and
+        /// neither (null) otherwise.
         /// </summary>
         private List<BillingPlanRecord> LoadRecords()
         {
             var plans = this.billingPlanService.GetBillingPlanRecords();
             var chart = this.chartOfAccountsService.GetAccounts().ToDictionary(x => x.Number);
             var accountRows = new Dictionary<string, BillingPlanRecord>();
+            var confirmedStates = new Dictionary<string, HashSet<bool>>();
             foreach (var plan in plans)
             {
-                for (var number = plan.ParentAccountNumber; number != null && !accountRows.ContainsKey(number);)
+                for (var number = plan.ParentAccountNumber; number != null; number = accountRows[number].ParentAccountNumber)
                 {
-                    chart.TryGetValue(number, out var account);
-                    accountRows[number] = new BillingPlanRecord
+                    if (!accountRows.ContainsKey(number))
                     {
-                        Id = number,
-                        AccountNumber = number,
-                        Account = account == null ? number : $"{number} : {account.Name}",
-                        ParentAccountNumber = account?.ParentNumber
-                    };
-                    number = account?.ParentNumber;
+                        chart.TryGetValue(number, out var account);
+                        accountRows[number] = new BillingPlanRecord
+                        {
+                            Id = number,
+                            AccountNumber = number,
+                            Account = account == null ? number : $"{number} : {account.Name}",
+                            ParentAccountNumber = account?.ParentNumber
+                        };
+                        confirmedStates[number] = new HashSet<bool>();
+                    }
+
+                    confirmedStates[number].Add(plan.IsConfirmed == true);
                 }
+            }
+
+            foreach (var accountRow in accountRows.Values)
+            {
+                var states = confirmedStates[accountRow.AccountNumber];
+                accountRow.IsConfirmed = states.Count == 1 ? states.Single() : (bool?)null;
             }
 
             return accountRows.Values.Concat(plans).ToList();
