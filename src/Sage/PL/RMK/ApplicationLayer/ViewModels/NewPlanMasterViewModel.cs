@@ -1,11 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
 using Prism.Commands;
-using Prism.Events;
 using Sage.PL.Common.Wpf.ViewModel;
 using Sage.PL.FK.Api.BusinessLayer.BillingPlanDomainModel;
 using Sage.PL.FK.Api.Interfaces.Services;
-using Sage.PL.RMK.ApplicationLayer.Events;
 
 namespace Sage.PL.RMK.ApplicationLayer.ViewModels
 {
@@ -22,18 +20,16 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
 
         private readonly IBillingPlanService billingPlanService;
         private readonly ICheckErrorsService checkErrorsService;
-        private readonly IEventAggregator eventAggregator;
         private BillingPlanCreationDocument creationDocument;
 
         public NewPlanMasterViewModel(InstallmentsCreationComponentViewModel installmentsCreationComponentViewModel,
             UnitBillingPlanComponentViewModel unitBillingPlanComponentViewModel, IBillingPlanService billingPlanService,
-            ICheckErrorsService checkErrorsService, IEventAggregator eventAggregator)
+            ICheckErrorsService checkErrorsService)
         {
             this.InstallmentsCreationComponentViewModel = installmentsCreationComponentViewModel;
             this.UnitBillingPlanComponentViewModel = unitBillingPlanComponentViewModel;
             this.billingPlanService = billingPlanService;
             this.checkErrorsService = checkErrorsService;
-            this.eventAggregator = eventAggregator;
             this.ApplyCommand = new DelegateCommand(this.Apply);
         }
 
@@ -102,8 +98,7 @@ namespace Sage.PL.RMK.ApplicationLayer.ViewModels
                 return;
             }
 
-            this.billingPlanService.SaveBillingPlan(this.billingPlan);
-            this.eventAggregator.GetEvent<BillingPlanSavedEvent>().Publish(this.billingPlan.BillingPlanId);
+            this.UnitBillingPlanComponentViewModel.SaveBillingPlan();
         }
     }
 }
