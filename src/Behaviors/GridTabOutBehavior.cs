@@ -18,9 +18,17 @@ namespace Sage.PL.RMK.ViewLayer.Behaviors
             AssociatedObject.PreviewKeyDown += GridControlOnPreviewKeyDown;
         }
 
+        protected override void OnDetaching()
+        {
+            base.OnDetaching();
+
+            AssociatedObject.PreviewKeyDown -= GridControlOnPreviewKeyDown;
+        }
+
         private void GridControlOnPreviewKeyDown(object sender, KeyEventArgs e)
         {
-            if (e.Key != Key.Tab) return;
+            // Shift+Tab is left to the grid, which moves back to the previous cell.
+            if (e.Key != Key.Tab || e.KeyboardDevice.Modifiers.HasFlag(ModifierKeys.Shift)) return;
             
             if (sender is not GridControl gridControl) return;
 

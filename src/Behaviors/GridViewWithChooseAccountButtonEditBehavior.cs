@@ -49,13 +49,13 @@ namespace Sage.PL.RMK.ViewLayer.Behaviors
                 return;
 
             grid.ShowEditor();
+            e.Handled = true;
 
             // The wait gives the shown editor time to activate before the chooser opens; e.Handled
-            // is set after the await, once routing has finished.
+            // is set before the await, while routing still reads it.
             await Task.Delay(300);
             
             activeEditor.OpenAccountChooseWindow();
-            e.Handled = true;
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Sage.PL.RMK.ViewLayer.Converters
         {
             // Labels must match Convert exactly, including diacritics, or the value is lost as
             // null.
-            switch (value.ToString())
+            switch (value?.ToString())
             {
                 case "pierwszy miesiąc":
                     return BillingPlanRounding.MonthAfterSettlementCompletion;

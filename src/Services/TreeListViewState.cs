@@ -37,7 +37,7 @@ namespace Sage.PL.RMK.ViewLayer.Services
             ArrayList result = new ArrayList();
             // Expanded nodes are collected over the whole tree, including nodes under collapsed
             // parents.
-            TreeListNodeIterator iterator = new TreeListNodeIterator(TreeList.Nodes, true);
+            TreeListNodeIterator iterator = new TreeListNodeIterator(TreeList.Nodes, false);
             while (iterator.MoveNext())
                 if (iterator.Current?.IsExpanded ?? false)
                     result.Add(Grid.GetCellValue(iterator.Current.RowHandle, TreeList.KeyFieldName));
@@ -46,8 +46,7 @@ namespace Sage.PL.RMK.ViewLayer.Services
         private ArrayList GetChecked()
         {
             ArrayList result = new ArrayList();
-            // Checked nodes are collected with the iterator's second argument set to false, unlike
-            // GetExpanded.
+            // Checked nodes are collected over the whole tree as well.
             TreeListNodeIterator iterator = new TreeListNodeIterator(TreeList.Nodes, false);
             while (iterator.MoveNext())
                 if (iterator.Current?.IsChecked ?? false)

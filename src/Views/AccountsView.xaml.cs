@@ -197,8 +197,8 @@ namespace Sage.PL.RMK.ViewLayer.Views
 
         private void AccountsGrid_FilterChanged(object sender, RoutedEventArgs e)
         {
-            this.CheckFilerRadioButtons();
             this.AccountsTreeListView.ShowFilterPanelMode = ShowFilterPanelMode.Default;
+            this.CheckFilerRadioButtons();
         }
 
         private void AccountsTreeListView_OnNodeCollapsed(object sender, TreeListNodeEventArgs e)

@@ -25,12 +25,11 @@ namespace Sage.PL.RMK.ViewLayer.Views
         {
             InitializeComponent();
 
-            this.DataContext = ViewModel = _viewModel;
-
-            // The handler is attached after the assignment above, so that assignment does not
-            // raise it. Summary callbacks and the percentage column are wired only on a later
-            // DataContext change.
+            // The handler is attached before the assignment below, so that assignment raises it
+            // and wires the summary callbacks and the percentage column.
             this.DataContextChanged += OnDataContextChanged;
+
+            this.DataContext = ViewModel = _viewModel;
 
             // Lets the view model close this window through the same path as Cancel.
             ViewModel.CloseView = new DelegateCommand (CloseWindow);

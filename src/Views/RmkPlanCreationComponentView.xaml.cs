@@ -71,7 +71,9 @@ namespace Sage.PL.RMK.ViewLayer.Views
             // unloaded.
             viewModel.PropertyChanged -= OnViewModelPropertyChanged;
             viewModel = null;
-            this.DataContext = null;
+            // Only the local value is cleared, so the DataContext handed down by the container
+            // comes back when the control is loaded again.
+            this.ClearValue(DataContextProperty);
         }
         private void OnViewModelPropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
         {
@@ -159,8 +161,8 @@ namespace Sage.PL.RMK.ViewLayer.Views
         {
             viewModel.IsExpanding = true;
 
-            // FocusedNode is null when no row has focus, and then this line throws.
-            RmkPlanCreationGridTreeListView.FocusedNode.ExpandAll();
+            // FocusedNode is null when no row has focus, and then nothing is expanded.
+            RmkPlanCreationGridTreeListView.FocusedNode?.ExpandAll();
 
             viewModel.IsExpanding = false;
         }

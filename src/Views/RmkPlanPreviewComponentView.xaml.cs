@@ -67,8 +67,10 @@ namespace Sage.PL.RMK.ViewLayer.Views
             viewModel.PrintDataAction -= this.PrintData;
             this.TreeListViewRmkPlanPreview.CanSelectRow -= this.TreeListViewRmkPlanPreview_CanSelectRow;
             viewModel = null;
-            this.DataContext = null;
-            this.additionalPlanDetailsColumns = null;
+            // Only the local value is cleared, so the DataContext handed down by the container
+            // comes back when the control is loaded again; OnLoaded builds the columns anew.
+            this.ClearValue(DataContextProperty);
+            this.additionalPlanDetailsColumns.Clear();
         }
 
         private void OnLoaded(object sender, RoutedEventArgs e)
@@ -823,7 +825,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
         private void BarItem_OnExpandBranchClick(object sender, ItemClickEventArgs e)
         {
             this.viewModel.IsExpanding = true;
-            this.TreeListViewRmkPlanPreview.FocusedNode.ExpandAll();
+            this.TreeListViewRmkPlanPreview.FocusedNode?.ExpandAll();
             this.viewModel.IsExpanding = false;
         }
 

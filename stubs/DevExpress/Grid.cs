@@ -237,18 +237,18 @@ namespace DevExpress.Xpf.Grid
         private readonly List<TreeListNode> order = new List<TreeListNode>();
         private int index = -1;
 
-        public TreeListNodeIterator(IEnumerable<TreeListNode> nodes, bool visitAll) => Add(nodes, visitAll);
+        public TreeListNodeIterator(IEnumerable<TreeListNode> nodes, bool visibleOnly) => Add(nodes, visibleOnly);
 
         public TreeListNode Current => index >= 0 && index < order.Count ? order[index] : null;
 
         public bool MoveNext() => ++index < order.Count;
 
-        private void Add(IEnumerable<TreeListNode> nodes, bool visitAll)
+        private void Add(IEnumerable<TreeListNode> nodes, bool visibleOnly)
         {
             foreach (var node in nodes)
             {
                 order.Add(node);
-                if (visitAll || node.IsExpanded) Add(node.Nodes, visitAll);
+                if (!visibleOnly || node.IsExpanded) Add(node.Nodes, visibleOnly);
             }
         }
     }
