@@ -50,14 +50,13 @@ namespace Sage.PL.RMK.ViewLayer.Behaviors
 
             // Last column is checked for TreeListView first, then for TableView; other view types
             // never match a null last column unless CurrentColumn is null.
-            var last = currentView is TreeListView treeListView ? treeListView.VisibleColumns?.Last() : null;
+            var lastTreeListColumn = currentView is TreeListView treeListView ? treeListView.VisibleColumns?.Last() : null;
 
-            if (currentColumn != last)
+            if (currentColumn != lastTreeListColumn)
             {
-                var grid = currentView is TableView tableView ? tableView.VisibleColumns?.Last() : null;
-                var currentColumnmn = gridControl.CurrentColumn;
+                var lastTableColumn = currentView is TableView tableView ? tableView.VisibleColumns?.Last() : null;
 
-                if (currentColumnmn != grid)
+                if (currentColumn != lastTableColumn)
                     return;
             }
 

@@ -21,18 +21,18 @@ namespace Sage.PL.RMK.ViewLayer.Converters
                 return null; // Potencjalny błąd konwertera. WPF próbuje się po niego odwołać gdy nie ma otwartego żadnego planu
             }
             // Throws if the value is not a GridCellMenuInfo whose view is a TreeListView.
-            TreeListView menu = (value as GridCellMenuInfo).View as TreeListView;
+            TreeListView treeListView = (value as GridCellMenuInfo).View as TreeListView;
 
             // ExpandBranch throws when no node has focus.
-            if (parameter.ToString() == "ExpandBranch" && AnyNodeHasState(menu.FocusedNode, false))
+            if (parameter.ToString() == "ExpandBranch" && AnyNodeHasState(treeListView.FocusedNode, false))
             {
                 return true;
             }
-            if (parameter.ToString() == "ExpandAll" && menu.Nodes.Any(x => AnyNodeHasState(x, false)))
+            if (parameter.ToString() == "ExpandAll" && treeListView.Nodes.Any(x => AnyNodeHasState(x, false)))
             {
                 return true;
             }
-            if (parameter.ToString() == "CollapseAll" && menu.Nodes.Any(x => AnyNodeHasState(x, true)))
+            if (parameter.ToString() == "CollapseAll" && treeListView.Nodes.Any(x => AnyNodeHasState(x, true)))
             {
                 return true;
             }
@@ -45,20 +45,20 @@ namespace Sage.PL.RMK.ViewLayer.Converters
         }
 
         /// <summary>
-        /// True if this node or any descendant has children and has IsExpanded equal to v; leaf
+        /// True if this node or any descendant has children and has IsExpanded equal to isExpanded; leaf
         /// nodes never count.
         /// </summary>
-        private bool AnyNodeHasState(TreeListNode node, bool v)
+        private bool AnyNodeHasState(TreeListNode node, bool isExpanded)
         {
             if (node.HasChildren == false)
             {
                 return false;
             }
-            if (node.IsExpanded == v)
+            if (node.IsExpanded == isExpanded)
             {
                 return true;
             }
-            return node.Nodes.Any(x => AnyNodeHasState(x, v) == true);
+            return node.Nodes.Any(x => AnyNodeHasState(x, isExpanded) == true);
         }
     }
 }

@@ -20,13 +20,13 @@ namespace Sage.PL.RMK.ViewLayer.Converters
         {
             if (value == null || parameter == null) return null;
 
-            var valueCast = value as GridCellMenuInfo;
+            var menuInfo = value as GridCellMenuInfo;
             // Only rows backed by a BillingPlanRecord get a decision; anything else yields null
             // rather than false.
-            if (valueCast?.Row?.Row is not BillingPlanRecord billingPlan) return null;
+            if (menuInfo?.Row?.Row is not BillingPlanRecord billingPlan) return null;
 
-            var grid = valueCast.DataControl as GridControl;
-            var treeListView = valueCast.View as TreeListView;
+            var grid = menuInfo.DataControl as GridControl;
+            var treeListView = menuInfo.View as TreeListView;
             // Cast throws if any selected item is not a BillingPlanRecord, so the grid must hold
             // only that type.
             var selectedBillingPlans = grid?.SelectedItems?.Cast<BillingPlanRecord>().ToList();
@@ -139,15 +139,15 @@ namespace Sage.PL.RMK.ViewLayer.Converters
         }
 
         /// <summary>
-        /// True if this node or any descendant that has children has IsExpanded equal to v; leaves
+        /// True if this node or any descendant that has children has IsExpanded equal to isExpanded; leaves
         /// never count.
         /// </summary>
-        private bool AnyNodeHasState(TreeListNode node, bool v)
+        private bool AnyNodeHasState(TreeListNode node, bool isExpanded)
         {
             if (!node.HasChildren) return false;
-            if (node.IsExpanded == v) return true;
+            if (node.IsExpanded == isExpanded) return true;
 
-            return node.Nodes.Any(x => AnyNodeHasState(x, v));
+            return node.Nodes.Any(x => AnyNodeHasState(x, isExpanded));
         }
     }
 }

@@ -13,9 +13,9 @@ namespace Sage.PL.RMK.ViewLayer.Converters
         {
             if (value == null) return null;
             
-            var countCast = value as AccountIdentifier;
+            var accountIdentifier = value as AccountIdentifier;
             
-            return countCast?.Number;
+            return accountIdentifier?.Number;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

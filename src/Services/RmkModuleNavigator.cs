@@ -137,11 +137,11 @@ namespace Sage.PL.RMK.ViewLayer.Services
 
         public bool? ShowPrintOrExportSettingsDialog(PrintOrExportViewModel printOrExportViewModel)
         {
-            using (var planPreviewView = serviceFactory.Resolve<PrintOrExportView>())
+            using (var printOrExportView = serviceFactory.Resolve<PrintOrExportView>())
             {
-                planPreviewView.DataContext = printOrExportViewModel;
+                printOrExportView.DataContext = printOrExportViewModel;
 
-                return shellNavigator.ShowDialog(planPreviewView, new OpenViewParams()
+                return shellNavigator.ShowDialog(printOrExportView, new OpenViewParams()
                 {
                     Title = "Eksportuj / Drukuj",
                     WindowLayoutType = Sage.PL.App.Interfaces.Enums.WindowLayoutType.Dialog
@@ -214,11 +214,11 @@ namespace Sage.PL.RMK.ViewLayer.Services
             });
         }
 
-        public void ShowBoBilingPlanCreationDialog(DocumentRecord selectedRecordecord)
+        public void ShowBoBilingPlanCreationDialog(DocumentRecord selectedRecord)
         {
             var billingPlanWithoutDocumentCreationView =
                 serviceFactory.Resolve<BillingPlanWithoutDocumentCreationView>();
-            billingPlanWithoutDocumentCreationView.Initialize(selectedRecordecord);
+            billingPlanWithoutDocumentCreationView.Initialize(selectedRecord);
 
             // Shown as a window rather than a dialog, so the call returns without waiting for the
             // user.
@@ -261,7 +261,7 @@ namespace Sage.PL.RMK.ViewLayer.Services
         {
             // Only the account number string reaches the callback; the numeric id is ignored, and
             // the cancel action does nothing.
-            fkNavigator.ChooseAccountFromPlan(this, account?.Number, (int id, string str) => onAccountSelected?.Invoke(new AccountIdentifier(str)), () =>
+            fkNavigator.ChooseAccountFromPlan(this, account?.Number, (int id, string number) => onAccountSelected?.Invoke(new AccountIdentifier(number)), () =>
             { });
         }
 

@@ -144,8 +144,8 @@ namespace Sage.PL.RMK.ViewLayer.Views
         {
             if (e.Column.FieldName == "CanCreate")
             {
-                var viewModel = (AccountPositionViewModel)e.Row;
-                AssignValueToChildren(viewModel.FullAccountName, (bool)e.Value);
+                var accountPosition = (AccountPositionViewModel)e.Row;
+                AssignValueToChildren(accountPosition.FullAccountName, (bool)e.Value);
             }
         }
 

@@ -22,9 +22,9 @@ namespace Sage.PL.RMK.ViewLayer.Views
         /// CloseView is handed to the view model so it can close the window when it finishes.
         /// Close() leaves DialogResult unset.
         /// </summary>
-        public void Initialize(DocumentRecord selectedRecordecord)
+        public void Initialize(DocumentRecord selectedRecord)
         {
-            this.viewModel.Initialize(selectedRecordecord, this.CloseView);
+            this.viewModel.Initialize(selectedRecord, this.CloseView);
         }
 
         private void BillingPlanWithoutDocumentCreationView_OnLoaded(object sender, RoutedEventArgs e)

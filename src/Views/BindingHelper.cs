@@ -33,7 +33,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
         {
             // The value goes straight into an indexer path, so it must be a key the row's indexer
             // accepts or the binding fails silently.
-            var FieldInfo = (string)e.NewValue;
+            var fieldName = (string)e.NewValue;
 
             // Billed maps to red, not billed to blue, and a null flag to yellow, so templates can
             // style cells from Tag.
@@ -44,7 +44,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
                 NullValue = System.Windows.Media.Brushes.Yellow
             };
 
-            var binding = new System.Windows.Data.Binding($@"RowData.Row.[" + FieldInfo + "].IsBilled")
+            var binding = new System.Windows.Data.Binding($@"RowData.Row.[" + fieldName + "].IsBilled")
             {
                 Converter = converter
             };

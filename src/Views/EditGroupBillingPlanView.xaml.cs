@@ -21,7 +21,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
         /// </summary>
         private EditGroupBillingPlanViewModel ViewModel;
 
-        public EditGroupBillingPlanView(EditGroupBillingPlanViewModel _viewModel)
+        public EditGroupBillingPlanView(EditGroupBillingPlanViewModel viewModel)
         {
             InitializeComponent();
 
@@ -29,7 +29,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
             // and wires the summary callbacks and the percentage column.
             this.DataContextChanged += OnDataContextChanged;
 
-            this.DataContext = ViewModel = _viewModel;
+            this.DataContext = ViewModel = viewModel;
 
             // Lets the view model close this window through the same path as Cancel.
             ViewModel.CloseView = new DelegateCommand (CloseWindow);

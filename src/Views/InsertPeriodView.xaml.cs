@@ -60,12 +60,12 @@ namespace Sage.PL.RMK.ViewLayer.Views
             if (e.Key != Key.Delete && e.Key != Key.Back)
                 return;
 
-            var cmbe = (ComboBoxEdit) sender;
+            var comboBoxEdit = (ComboBoxEdit) sender;
             // Clearing is allowed only on editors that accept null.
-            if(!cmbe.AllowNullInput)
+            if(!comboBoxEdit.AllowNullInput)
                 return;
 
-            cmbe.EditValue = null;
+            comboBoxEdit.EditValue = null;
             // Marks the key handled so the editor does not process it again after the clear.
             e.Handled = true;
         }

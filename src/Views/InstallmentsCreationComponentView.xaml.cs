@@ -119,7 +119,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
             {
                 ToggleValueColumnReadonly(true);
 
-                var percentageCol = new DevExpress.Xpf.Grid.GridColumn
+                var weightCol = new DevExpress.Xpf.Grid.GridColumn
                 {
                     Header = "Waga",
                     FieldName = "Weight",
@@ -133,11 +133,11 @@ namespace Sage.PL.RMK.ViewLayer.Views
                 };
                 if (BillingAccountsGrid.Columns.Count == 2)
                 {
-                    BillingAccountsGrid.Columns.Insert(0, percentageCol);
+                    BillingAccountsGrid.Columns.Insert(0, weightCol);
                     return;
                 }
                 BillingAccountsGrid.Columns.RemoveAt(0);
-                BillingAccountsGrid.Columns.Insert(0, percentageCol);
+                BillingAccountsGrid.Columns.Insert(0, weightCol);
             }
 
         }
@@ -160,9 +160,9 @@ namespace Sage.PL.RMK.ViewLayer.Views
         /// <summary>
         /// Passing true makes Value read-only.
         /// </summary>
-        private void ToggleValueColumnReadonly(bool enabled)
+        private void ToggleValueColumnReadonly(bool readOnly)
         {
-            this.BillingAccountsGrid.Columns.GetColumnByFieldName("Value").ReadOnly = enabled;
+            this.BillingAccountsGrid.Columns.GetColumnByFieldName("Value").ReadOnly = readOnly;
         }
 
 

@@ -344,7 +344,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
 
             foreach (var additionalFieldsDefinition in this.additionalFieldsDefinitions)
             {
-                var gridSummaryItem = new GridSummaryItem
+                var allRowsSummaryItem = new GridSummaryItem
                 {
                     FieldName = additionalFieldsDefinition.Name,
                     SummaryType = DevExpress.Data.SummaryItemType.Custom,
@@ -352,15 +352,15 @@ namespace Sage.PL.RMK.ViewLayer.Views
                     Tag = ALL_ROWS_TAG
                 };
                 
-                totalSummaries.Add(gridSummaryItem);
-                var gridSummaryItem2 = new GridSummaryItem
+                totalSummaries.Add(allRowsSummaryItem);
+                var selectedRowsSummaryItem = new GridSummaryItem
                 {
                     FieldName = additionalFieldsDefinition.Name,
                     SummaryType = DevExpress.Data.SummaryItemType.Custom,
                     DisplayFormat = "{0:N}",
                     Tag = SELECTED_ROWS_TAG
                 };
-                totalSummaries.Add(gridSummaryItem2);
+                totalSummaries.Add(selectedRowsSummaryItem);
             }
 
             totalSummaries.EndUpdate();
@@ -618,12 +618,12 @@ namespace Sage.PL.RMK.ViewLayer.Views
             {
                 // Additional columns return a BillingInstallmentCost here. Static columns return
                 // plain values, which go down the creation-document path.
-                var column = row[e.HitInfo.Column.FieldName];
-                this.OpenDocument(row, column);
+                var cellValue = row[e.HitInfo.Column.FieldName];
+                this.OpenDocument(row, cellValue);
             }
         }
 
-        private void OpenDocument(BillingPlanRecord row, object column)
+        private void OpenDocument(BillingPlanRecord row, object cellValue)
         {
             // Rows with no creation document and an Id that is not a GUID (account rows) open nothing.
             if (row.DocumentId == null && (row.Id == null || !row.Id.ToString().IsGuid()))
@@ -634,7 +634,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
             // A cell that is not a billed installment cost leads to the plan's creation document.
             // Without one, the BO plan creation dialog opens instead, which needs DocumentDate and
             // Amount to have values.
-            if (column is not BillingInstallmentCost cost || !cost.IsBilled)
+            if (cellValue is not BillingInstallmentCost cost || !cost.IsBilled)
             {
                 if (row.DocumentId == null)
                 {
@@ -764,8 +764,8 @@ namespace Sage.PL.RMK.ViewLayer.Views
         private void BarItem_OnDocumentClick(object sender, ItemClickEventArgs e)
         {
             var row = this.TreeListViewRmkPlanPreview.FocusedRow as BillingPlanRecord;
-            var menu = (e.Item.DataContext as GridCellMenuInfo);
-            var column = menu?.Column;
+            var menuInfo = e.Item.DataContext as GridCellMenuInfo;
+            var column = menuInfo?.Column;
 
             var cost = row[column.FieldName];
 

@@ -43,20 +43,20 @@ public partial class UnitBillingPlanComponentView : UserControl
     /// </summary>
     private void OnDemandAccoutingGrid_OnCellValueChanging(object sender, CellValueChangedEventArgs e)
     {
-        var grid = sender as TableView;
+        var tableView = sender as TableView;
 
-        grid.PostEditor();
+        tableView.PostEditor();
 
-        grid.Grid.UpdateTotalSummary();
+        tableView.Grid.UpdateTotalSummary();
     }
 
     private void AutomaticAccoutingGrid_OnCellValueChanging(object sender, CellValueChangedEventArgs e)
     {
-        var grid = sender as TableView;
+        var tableView = sender as TableView;
 
-        grid.PostEditor();
+        tableView.PostEditor();
 
-        grid.Grid.UpdateTotalSummary();
+        tableView.Grid.UpdateTotalSummary();
     }
 
     #region DemandGrid get row focus
@@ -67,8 +67,8 @@ public partial class UnitBillingPlanComponentView : UserControl
     /// </summary>
     private void DemandGridStackPanel_OnGotFocus(object sender, RoutedEventArgs e)
     {
-        var x = (sender as System.Windows.Controls.StackPanel)?.DataContext as TreeListRowData;
-        var rowHandle = x?.RowHandle;
+        var rowData = (sender as System.Windows.Controls.StackPanel)?.DataContext as TreeListRowData;
+        var rowHandle = rowData?.RowHandle;
 
         if (rowHandle == null)
         {
@@ -79,9 +79,9 @@ public partial class UnitBillingPlanComponentView : UserControl
 
         // Selection is reassigned only when it differs, to avoid raising selection changes on
         // every focus.
-        if (InstallmentsGrid.SelectedItem != x.Row)
+        if (InstallmentsGrid.SelectedItem != rowData.Row)
         {
-            InstallmentsGrid.SelectedItem = x.Row;
+            InstallmentsGrid.SelectedItem = rowData.Row;
         }
     }
 
@@ -91,8 +91,8 @@ public partial class UnitBillingPlanComponentView : UserControl
 
     private void AutomaticGridStackPanel_OnGotFocus(object sender, RoutedEventArgs e)
     {
-        var x = (sender as System.Windows.Controls.StackPanel)?.DataContext as TreeListRowData;
-        var rowHandle = x?.RowHandle;
+        var rowData = (sender as System.Windows.Controls.StackPanel)?.DataContext as TreeListRowData;
+        var rowHandle = rowData?.RowHandle;
 
         if (rowHandle == null)
         {
@@ -101,9 +101,9 @@ public partial class UnitBillingPlanComponentView : UserControl
 
         InstallmentsGrid.View.FocusedRowHandle = rowHandle.Value;
 
-        if (InstallmentsGrid.SelectedItem != x.Row)
+        if (InstallmentsGrid.SelectedItem != rowData.Row)
         {
-            InstallmentsGrid.SelectedItem = x.Row;
+            InstallmentsGrid.SelectedItem = rowData.Row;
         }
     }
 

@@ -33,7 +33,7 @@ namespace Sage.PL.RMK.ApplicationLayer.Interfaces
 
         bool? ShowBillingCreationDialog(IList<BillingPlanRecord> selectedPlans, DateTime? selectedMonth = null);
 
-        void ShowBoBilingPlanCreationDialog(DocumentRecord selectedRecordecord);
+        void ShowBoBilingPlanCreationDialog(DocumentRecord selectedRecord);
 
         void ShowUnitBillingPlanDialog(BillingPlanId billingPlanId, int recordId, bool readOnly = false);
 
