@@ -14,9 +14,9 @@ namespace Sage.PL.RMK.ViewLayer.Converters
         {
             if (value is BillingPlanRounding rounding)
             {
-                if (value is BillingPlanRounding.MonthAfterSettlementCompletion)
+                if (rounding == BillingPlanRounding.MonthAfterSettlementCompletion)
                     return "pierwszy miesiąc";
-                if (value is BillingPlanRounding.LastMonth)
+                if (rounding == BillingPlanRounding.LastMonth)
                     return "ostatni miesiąc";
             }
 

@@ -44,7 +44,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
                 NullValue = System.Windows.Media.Brushes.Yellow
             };
 
-            var binding = new System.Windows.Data.Binding($@"RowData.Row.[" + fieldName + "].IsBilled")
+            var binding = new System.Windows.Data.Binding("RowData.Row.[" + fieldName + "].IsBilled")
             {
                 Converter = converter
             };

@@ -6,7 +6,6 @@ using Prism.Commands;
 using Sage.PL.Common.Styles.Generic.Behaviors;
 using Sage.PL.Common.Wpf.ViewModel;
 using Sage.PL.RMK.ApplicationLayer.ViewModels;
-using Sage.PL.RMK.ViewLayer.Views;
 
 namespace Sage.PL.RMK.ViewLayer.Views
 {
@@ -142,12 +141,11 @@ namespace Sage.PL.RMK.ViewLayer.Views
         #endregion
 
         /// <summary>
-        /// A checkbox change can alter whether the update command may run. The cast requires the
-        /// command to derive from DelegateCommandBase.
+        /// A checkbox change can alter whether the update command may run.
         /// </summary>
         private void CheckEdit_EditValueChanged(object sender, DevExpress.Xpf.Editors.EditValueChangedEventArgs e)
         {
-            ((DelegateCommandBase)ViewModel.UpdateBillingPlansCommand).RaiseCanExecuteChanged();
+            ViewModel.UpdateBillingPlansCommand.RaiseCanExecuteChanged();
         }
     }
 }

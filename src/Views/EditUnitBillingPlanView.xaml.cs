@@ -7,7 +7,6 @@ using Sage.PL.Common.Styles.Generic.Behaviors;
 using Sage.PL.Common.Wpf.ViewModel;
 using Sage.PL.RMK.ApplicationLayer.Interfaces;
 using Sage.PL.RMK.ApplicationLayer.ViewModels;
-using Sage.PL.RMK.ViewLayer.Views;
 
 namespace Sage.PL.RMK.ViewLayer.Views
 {

@@ -168,7 +168,7 @@ public partial class PlanCorrectionView : UserControl, IDisposable, ICustomZoomA
         // The layout is saved before the view model is disposed and cleared, because the save
         // callback passed in comes from the view model.
         SaveLayoutSettings();
-        ((IDisposable) viewModel).Dispose();
+        viewModel.Dispose();
         viewModel = null;
 
         DataContext = null;

@@ -133,10 +133,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
                 return;
             }
 
-            var docId = record.DocumentId;
-            var yearId = record.DocumentYearId;
-
-            moduleNavigator.OpenBillingDocument(docId, yearId);
+            moduleNavigator.OpenBillingDocument(record.DocumentId, record.DocumentYearId);
         }
 
         private void ExpandAllBarButton_ItemClick(object sender, DevExpress.Xpf.Bars.ItemClickEventArgs e)

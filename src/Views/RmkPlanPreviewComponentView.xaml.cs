@@ -180,8 +180,7 @@ namespace Sage.PL.RMK.ViewLayer.Views
             else
             {
                 var link = new PrintableControlLink(this.TreeListViewRmkPlanPreview);
-                var dataTemplate = this.GetHeaderTemplate();
-                link.ReportHeaderTemplate = dataTemplate;
+                link.ReportHeaderTemplate = this.GetHeaderTemplate();
 
                 link.ExportToXlsx(filePicker.FileName);
             }
@@ -238,12 +237,9 @@ namespace Sage.PL.RMK.ViewLayer.Views
             this.RmkPlanPreviewGrid.FilterCriteria =
                 CriteriaOperator.TryParse(string.Join(" AND ", conditions));
 
-            // Despite the name, true makes the have columns visible.
-            var hide = previewSettings.HaveInstallments;
-            this.TurnHaveColumnsTo(hide);
+            this.TurnHaveColumnsTo(previewSettings.HaveInstallments);
 
-            var visibleDue = previewSettings.DueInstallments;
-            this.TurnDueColumnsTo(visibleDue);
+            this.TurnDueColumnsTo(previewSettings.DueInstallments);
 
             // This runs after the have/due toggles, so a set period hides dated additional columns
             // for other months even when their kind is switched on. Undated columns keep the
@@ -674,13 +670,9 @@ namespace Sage.PL.RMK.ViewLayer.Views
 
                 if (item.DocumentId != null)
                 {
-                    var creationDocumentId = item.DocumentId.Value;
-                    var id = item.RecordId.Value;
-                    var documentYearId = item.DocumentYearId.Value;
-
                     var billingPlanId =
-                        BillingPlanId.ForBillingPlanWithCreationDocumentOfValue(creationDocumentId, id,
-                            documentYearId);
+                        BillingPlanId.ForBillingPlanWithCreationDocumentOfValue(item.DocumentId.Value,
+                            item.RecordId.Value, item.DocumentYearId.Value);
                     billingPlanIds.Add(billingPlanId);
                 }
                 else
@@ -710,14 +702,12 @@ namespace Sage.PL.RMK.ViewLayer.Views
             var firstMonth =
                 this.viewModel.FocusedBillingColumnMonth ??
                 (!billingPlanRecords.Any() ? null : new DateTime?(billingPlanRecords.Min(p => p.FirstUnbilledMonth) ?? billingPlanRecords[0].FirstMonth));
-            var records = billingPlanRecords.ToArray();
-
-            if (!records.Any())
+            if (!billingPlanRecords.Any())
             {
                 return;
             }
 
-            var result = this.moduleNavigator.ShowBillingCreationDialog(records.ToList(),
+            var result = this.moduleNavigator.ShowBillingCreationDialog(billingPlanRecords,
                 firstMonth);
             
             // The grid reloads only when the dialog returns true. Cancel or null leaves it

@@ -4,7 +4,6 @@ using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.TreeList;
 using Sage.PL.RMK.ApplicationLayer.ViewModels.BillingPlanInstallmentPeriodViewModels;
 using System;
-using System.CodeDom;
 using System.Windows;
 using UserControl = System.Windows.Controls.UserControl;
 
@@ -127,10 +126,10 @@ public partial class UnitBillingPlanComponentView : UserControl
         // its parent while the event is raised.
         if (e.ChangeType == NodeChangeType.Add)
         {
-            Dispatcher.BeginInvoke((new Action(() =>
+            Dispatcher.BeginInvoke(new Action(() =>
             {
                 if (e.Node.ParentNode != null) e.Node.ParentNode.IsExpanded = true;
-            })));
+            }));
         }
     }
 
